@@ -1,0 +1,13 @@
+using Dissonance;
+using Dissonance.Datastructures;
+using Dissonance.Networking.Server;
+using Dissonance.Threading;
+using JetBrains.Annotations;
+
+public interface AudioSink
+{
+	/// <summary>
+	/// Reset is the only member a sink exposes through this interface.
+	/// </summary>
+	void Reset();
+}

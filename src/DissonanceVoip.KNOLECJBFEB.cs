@@ -1,0 +1,9 @@
+using Dissonance.Audio.Playback;
+
+internal interface ControllerBase
+{
+	/// <summary>
+	/// Volume is get-only here; changing it needs the concrete type.
+	/// </summary>
+	float Volume { get; }
+}

@@ -1,0 +1,7 @@
+public interface INamedEntity
+{
+	/// <summary>
+	/// Public setter, so any holder of the interface can change Label.
+	/// </summary>
+	string Label { get; set; }
+}

@@ -1,0 +1,11 @@
+using Dissonance.Networking;
+
+public enum SpeakerScope
+{
+	/// <summary>
+	/// Room is 0, the value of an unset field of this type.
+	/// </summary>
+	Room,
+	Player,
+	Self
+}

@@ -1,0 +1,19 @@
+using System;
+using Dissonance;
+using Dissonance.Audio.Playback;
+using JetBrains.Annotations;
+
+internal interface BufferWriterBase
+{
+	/// <summary>
+	/// Marked NotNull, matching the read-side Stream contract in ChunkBase.
+	/// </summary>
+	[NotNull]
+	AudioBuffer Stream { get; }
+
+	void Push(StreamKey key);
+
+	bool TryWrite(ArraySegment<float> samples);
+
+	void Reset();
+}
