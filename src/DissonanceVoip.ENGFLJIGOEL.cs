@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Dissonance.Audio.Capture;
 using Dissonance.Config;
 using JetBrains.Annotations;
 

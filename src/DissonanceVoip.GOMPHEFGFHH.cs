@@ -1,4 +1,3 @@
-using Dissonance.Audio.Capture;
 
 public interface Item
 {

@@ -1,6 +1,5 @@
 using System;
 using Dissonance;
-using Dissonance.Audio.Playback;
 using Dissonance.Config;
 using JetBrains.Annotations;
 

@@ -1,7 +1,4 @@
 using Dissonance;
-using Dissonance.Datastructures;
-using Dissonance.Networking.Server;
-using Dissonance.Threading;
 using JetBrains.Annotations;
 
 public interface AudioSink

@@ -1,4 +1,3 @@
-using Dissonance.Networking;
 using JetBrains.Annotations;
 
 internal interface IController

@@ -1,4 +1,3 @@
-using Dissonance.Audio.Playback;
 
 internal interface ControllerBase
 {

@@ -5,7 +5,7 @@ internal interface SortableBase<T>
 {
 	int Count { get; }
 
-	T First { get; }
+	T Top { get; }
 
 	void Add(T item);
 
@@ -14,13 +14,13 @@ internal interface SortableBase<T>
 	/// </summary>
 	void Add(IEnumerable<T> items);
 
-	T RemoveLast();
+	void Remove();
 
-	T GetAt(int index);
+	T At(int index);
 
 	int IndexOf(T item);
 
-	int FindIndex(Predicate<T> predicate);
+	int IndexOf(Predicate<T> predicate);
 
 	void Clear();
 }

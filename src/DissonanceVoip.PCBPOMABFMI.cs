@@ -1,5 +1,4 @@
 using Dissonance;
-using Dissonance.Audio.Playback;
 using JetBrains.Annotations;
 
 public enum ConnectionState

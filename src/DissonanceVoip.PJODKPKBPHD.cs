@@ -1,4 +1,3 @@
-using Dissonance.Networking;
 
 public enum SpeakerScope
 {

@@ -1,5 +1,4 @@
 using Dissonance;
-using Dissonance.Networking;
 using JetBrains.Annotations;
 
 public enum PeerSession

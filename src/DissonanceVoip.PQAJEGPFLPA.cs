@@ -1,6 +1,4 @@
 using System;
-using Dissonance.Datastructures;
-using Dissonance.Threading;
 using JetBrains.Annotations;
 
 /// <summary>
@@ -9,9 +7,9 @@ using JetBrains.Annotations;
 internal interface AudioClock : IDisposable
 {
 	[NotNull]
-	AudioBuffer Output { get; }
+	AudioBuffer Settings { get; }
 
 	void Reset();
 
-	int Render(ProcessContext context, ArraySegment<float> output);
+	int Process(ProcessContext context, ArraySegment<float> output);
 }

@@ -1,4 +1,3 @@
-using Dissonance.Audio.Playback;
 
 public enum CodecSetting
 {

@@ -289,5 +289,10 @@ internal class SortedBuffer<T>
 
         return index;
     }
+
+    public void Clear()
+    {
+        _buffer.Clear();
+    }
     #endregion
 }

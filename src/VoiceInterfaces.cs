@@ -32,9 +32,9 @@ public interface ICommsTrigger {
 }
 
 internal interface AudioNode : IDisposable {
-	float Bitrate{ set; }
-	int FrameSize{ get; }
-	int ChannelCount{ get; }
+	float Gain{ set; }
+	int Delay{ get; }
+	int Lookahead{ get; }
 	ArraySegment<byte> Encode(ArraySegment<float> samples, ArraySegment<byte> output);
 	void Reset();
 }
@@ -95,7 +95,7 @@ public interface AudioFormat {
 	event Action<string, ErrorCode> ChannelJoined;
 	event Action<string> UserJoined;
 	event Action<MessageFrame> MessageReceived;
-	event Action<ResourceReference> StatusChanged;
+	event Action<ChatMessage> StatusChanged;
 	event Action<string> ErrorRaised;
 	event Action<string> UserLeft;
 	event Action<ValidationResult> ParticipantAdded;

@@ -7,7 +7,7 @@ namespace Dissonance.Demo
 		: MonoBehaviour
 	{
 		//Track the max value returned so far - update maximums on a dB scale (assumin this is the easiest level to read)
-		private readonly float[] _maximums;
+		private readonly float[] _maximums = new float[2];
 		
 		private AudioProcessingTestSetup _capture;
 
