@@ -7,6 +7,6 @@ static class BandwidthExtensions
 	static readonly Assertions Assert;
 	public static int GetBandwidthValue(this OpusNative.Bandwidth bandwidth)
 	{
-		return default(int);
+		return (int)bandwidth;
 	}
 }

@@ -3,30 +3,39 @@ class OpusEncoderNode : AudioNode, IDisposable
 {
 	static readonly Assertions Assert;
 	readonly OpusNative.NativeEncoder _encoder;
-	static readonly int[] FrameSizes;
+	/// <summary>
+	/// Frames of 10, 20 and 40 ms, one for each of ChannelOptions.
+	/// </summary>
+	static readonly int[] FrameSizes = { 480, 960, 1920 };
 	/// <summary>
 	/// The encoder runs at 48000 Hz; at this rate a 960 sample frame lasts 20 ms.
 	/// </summary>
 	public const int SampleRate = 48000;
 	readonly int _frameSize;
+	public OpusEncoderNode(ChannelOptions options, ChannelSource source)
+	{
+		_frameSize = SelectFrameSize(options);
+		_encoder = new OpusNative.NativeEncoder(GetChannelCount(source), _frameSize);
+	}
 	public int Lookahead
 	{
 		get
 		{
-			return default(int);
+			return _encoder.Lookahead;
 		}
 	}
 	public float Gain
 	{
 		set
 		{
+			_encoder.Gain = value;
 		}
 	}
 	public int Delay
 	{
 		get
 		{
-			return default(int);
+			return _frameSize;
 		}
 	}
 	/// <summary>
@@ -34,12 +43,15 @@ class OpusEncoderNode : AudioNode, IDisposable
 	/// </summary>
 	static int SelectFrameSize(ChannelOptions options)
 	{
-		var result = default(int);
+		var result = FrameSizes[(int)options];
 		return result;
 	}
+	/// <summary>
+	/// Tiny and Small sources are mono, Medium and Large stereo.
+	/// </summary>
 	public static int GetChannelCount(ChannelSource source)
 	{
-		var result = default(int);
+		var result = source > ChannelSource.Small ? 2 : 1;
 		return result;
 	}
 	/// <summary>
@@ -47,46 +59,64 @@ class OpusEncoderNode : AudioNode, IDisposable
 	/// </summary>
 	public ArraySegment<byte> Encode(ArraySegment<float> samples, ArraySegment<byte> output)
 	{
-		var result = default(ArraySegment<byte>);
+		var length = _encoder.Encode(samples, output);
+		if (length < 0)
+			throw new InvalidOperationException("Opus encoding failed with error " + length);
+		var result = new ArraySegment<byte>(output.Array, output.Offset, length);
 		return result;
 	}
 	public void Reset()
 	{
+		_encoder.Reset();
 	}
 	public void Dispose()
 	{
+		_encoder.Dispose();
 	}
 }
 class OpusProcessorNode : AudioClock, IDisposable
 {
 	readonly AudioBuffer _settings;
+	readonly OpusNative.NativeDecoder _decoder;
+	public OpusProcessorNode(int channels)
+	{
+		_settings = new AudioBuffer(OpusEncoderNode.SampleRate, channels);
+		_decoder = new OpusNative.NativeDecoder(channels);
+	}
 	public AudioBuffer Settings
 	{
 		get
 		{
-			return null;
+			return _settings;
 		}
 	}
 	public void Reset()
 	{
+		_decoder.Reset();
 	}
 	public int Process(ProcessContext context, ArraySegment<float> output)
 	{
-		var result = default(int);
+		var result = _decoder.Decode(context, output);
 		return result;
 	}
 	public void Dispose()
 	{
+		_decoder.Dispose();
 	}
 }
 /// <summary>
 /// Frame node with its own lookahead and frame size; Delay and Lookahead report sample counts for
-/// pipeline timing.
+/// pipeline timing. It encodes with the Identity codec: the samples' own bytes.
 /// </summary>
 class OpusFrameNode : AudioNode, IDisposable
 {
 	readonly int _lookahead;
 	readonly int _frameSize;
+	public OpusFrameNode(int frameSize, int lookahead)
+	{
+		_frameSize = frameSize;
+		_lookahead = lookahead;
+	}
 	public float Gain
 	{
 		set
@@ -97,19 +127,21 @@ class OpusFrameNode : AudioNode, IDisposable
 	{
 		get
 		{
-			return default(int);
+			return _frameSize;
 		}
 	}
 	public int Lookahead
 	{
 		get
 		{
-			return default(int);
+			return _lookahead;
 		}
 	}
 	public ArraySegment<byte> Encode(ArraySegment<float> samples, ArraySegment<byte> output)
 	{
-		var result = default(ArraySegment<byte>);
+		var length = samples.Count * sizeof(float);
+		Buffer.BlockCopy(samples.Array, samples.Offset * sizeof(float), output.Array, output.Offset, length);
+		var result = new ArraySegment<byte>(output.Array, output.Offset, length);
 		return result;
 	}
 	public void Reset()
