@@ -25,11 +25,24 @@ internal class VoiceSettingsBinder : ChannelBase2
 
     private bool _pendingFlush;
 
+    /// <summary>
+    /// Frames hold this many mono samples at this rate.
+    /// </summary>
+    internal const int FrameSize = 480;
+
+    internal const int SampleRate = 48000;
+
+    private VoiceSettingsBinder(bool processingEnabled)
+    {
+        _processingEnabled = processingEnabled;
+        StageGains = new float[2];
+    }
+
     protected override bool IsReady
     {
         get
         {
-            return default(bool);
+            return _settingsBinding != null && _valueBinding != null;
         }
     }
 
@@ -37,33 +50,110 @@ internal class VoiceSettingsBinder : ChannelBase2
     {
         set 
         {
+            base.Muted = value;
+            _pendingFlush = true;
         }
     }
 
     protected override void OnStop()
     {
+        if (!_running)
+            return;
+        _running = false;
+        _settingsBinding.Dispose();
+        _valueBinding.Dispose();
+        _settingsBinding = null;
+        _valueBinding = null;
     }
 
     public override void Dispose()
     {
+        OnStop();
     }
 
     protected override void OnStart()
     {
+        if (_running)
+            return;
+        _settingsBinding = new SettingsBinding();
+        _valueBinding = new ValueBinding();
+        _running = true;
     }
 
     protected override void ProcessSamples(float[] samples)
     {
+        if (_pendingFlush)
+        {
+            _pendingFlush = false;
+            _settingsBinding.Flush();
+            _valueBinding.Flush();
+        }
+
+        if (!_processingEnabled)
+            return;
+
+        var frame = new VoiceContracts.AudioFrame();
+        var input = Rms(samples);
+        IsVoice = _settingsBinding.TryProcess(frame, samples, samples, samples.Length, Muted);
+        var cleaned = Rms(samples);
+        _valueBinding.Process(frame, samples, samples);
+
+        // A tiny floor keeps a silent frame's gain at 1.
+        StageGains[0] = (cleaned + 1e-9f) / (input + 1e-9f);
+        StageGains[1] = (Rms(samples) + 1e-9f) / (cleaned + 1e-9f);
     }
 
     internal static VoiceContracts.IVoiceSession CreateSession()
     {
-        return default(VoiceContracts.IVoiceSession);
+        return new VoiceSettingsBinder(true);
     }
 
     internal int ComputeLevel(float[] samples)
     {
-        return default(int);
+        return _valueBinding.MeasureLevel(samples);
+    }
+
+    private static float Rms(float[] samples)
+    {
+        var sum = 0.0;
+        foreach (var sample in samples)
+            sum += sample * sample;
+        return (float)Math.Sqrt(sum / samples.Length);
+    }
+
+    /// <summary>
+    /// Runs one frame through a preprocessor state, which works on FrameSize 16 bit samples; true
+    /// where the state reports voice.
+    /// </summary>
+    private static bool Run(IntPtr handle, float[] input, float[] output, int sampleCount)
+    {
+        var pcm = new short[FrameSize];
+        for (var i = 0; i < sampleCount; i++)
+            pcm[i] = (short)Math.Clamp(input[i] * short.MaxValue, short.MinValue, short.MaxValue);
+        var voice = NativeMethods.Run(handle, pcm) != 0;
+        for (var i = 0; i < sampleCount; i++)
+            output[i] = pcm[i] / (float)short.MaxValue;
+        return voice;
+    }
+
+    private static void Subscribe(List<PropertyChangedEventHandler> subscriptions, PropertyChangedEventHandler handler)
+    {
+        subscriptions.Add(handler);
+        VoiceSettings.Instance.PropertyChanged += handler;
+    }
+
+    private static void Unsubscribe(List<PropertyChangedEventHandler> subscriptions)
+    {
+        foreach (var handler in subscriptions)
+            VoiceSettings.Instance.PropertyChanged -= handler;
+        subscriptions.Clear();
+    }
+
+    private static void ReleaseAll(HandleList<IntPtr> handles)
+    {
+        foreach (var handle in handles)
+            SettingsBinding.ReleaseHandle(handle);
+        handles.Clear();
     }
 
     static VoiceSettingsBinder()
@@ -93,47 +183,82 @@ internal class VoiceSettingsBinder : ChannelBase2
 
         private ThresholdSetting _threshold;
 
+        public SettingsBinding()
+        {
+            _handles = new HandleList<IntPtr>();
+            _subscriptions = new List<PropertyChangedEventHandler>();
+            _ownsHandles = true;
+            ResetState();
+            Subscribe(_subscriptions, (sender, args) => ApplySettings(false));
+        }
+
+        private IntPtr Handle
+        {
+            get { return _handles[0]; }
+        }
+
+        /// <summary>
+        /// Disabled turns noise suppression off; each level above it suppresses 15 dB more.
+        /// </summary>
         private ChannelMode CurrentChannelMode
         {
             get
             {
-                return default(ChannelMode);
+                return _channelMode;
             }
             set
             {
+                _channelMode = value;
+                NativeMethods.Control(Handle, Request.SetDenoise, value == ChannelMode.Disabled ? 0 : 1);
+                NativeMethods.Control(Handle, Request.SetNoiseSuppress, -15 * ((int)value + 1));
             }
         }
 
+        /// <summary>
+        /// The more sensitive, the lower the probability from which a frame counts as voice.
+        /// </summary>
         private DenoiseMode CurrentDenoiseMode
         {
             get
             {
-                return default(DenoiseMode);
+                return _denoiseMode;
             }
             set
             {
+                _denoiseMode = value;
+                NativeMethods.Control(Handle, Request.SetProbStart, 80 - 20 * (int)value);
             }
         }
 
+        /// <summary>
+        /// Disabled leaves reverberation; every other level removes it.
+        /// </summary>
         private CodecSetting CurrentCodec
         {
             get
             {
-                return default(CodecSetting);
+                return _codec;
             }
             set
             {
+                _codec = value;
+                NativeMethods.Control(Handle, Request.SetDereverb, value == CodecSetting.Disabled ? 0 : 1);
             }
         }
 
+        /// <summary>
+        /// The probability that voice, once detected, must keep to go on counting as voice.
+        /// </summary>
         private ThresholdSetting CurrentThreshold
         {
             get
             {
-                return default(ThresholdSetting);
+                return _threshold;
             }
             set
             {
+                _threshold = value;
+                NativeMethods.Control(Handle, Request.SetProbContinue, 15 + 20 * (int)value);
             }
         }
 
@@ -142,20 +267,27 @@ internal class VoiceSettingsBinder : ChannelBase2
         /// </summary>
         public bool TryProcess(VoiceContracts.AudioFrame frame, float[] input, float[] output, int sampleCount, bool isSilent)
         {
-            return default(bool);
+            if (isSilent)
+            {
+                Array.Clear(output, 0, sampleCount);
+                return false;
+            }
+            return Run(Handle, input, output, sampleCount);
         }
 
         public void Flush()
         {
+            ResetState();
         }
 
-        private IntPtr CreateHandle()
+        internal static IntPtr CreateHandle()
         {
-            return default(IntPtr);
+            return NativeMethods.CreateState(FrameSize, SampleRate);
         }
 
-        private void ReleaseHandle(IntPtr handle)
+        internal static void ReleaseHandle(IntPtr handle)
         {
+            NativeMethods.DestroyState(handle);
         }
 
         /// <summary>
@@ -164,15 +296,35 @@ internal class VoiceSettingsBinder : ChannelBase2
         /// </summary>
         private bool ApplySettings(bool force = true)
         {
-            return default(bool);
+            var settings = VoiceSettings.Instance;
+            var changed = force
+                || CurrentChannelMode != settings.ChannelMode
+                || CurrentDenoiseMode != settings.DenoiseMode
+                || CurrentCodec != settings.CodecSetting
+                || CurrentThreshold != settings.ThresholdSetting;
+            if (changed)
+            {
+                CurrentChannelMode = settings.ChannelMode;
+                CurrentDenoiseMode = settings.DenoiseMode;
+                CurrentCodec = settings.CodecSetting;
+                CurrentThreshold = settings.ThresholdSetting;
+            }
+            return changed;
         }
 
         private void ResetState()
         {
+            ReleaseAll(_handles);
+            _handles.Add(CreateHandle());
+            NativeMethods.Control(Handle, Request.SetVad, 1);
+            ApplySettings();
         }
 
         public void Dispose()
         {
+            Unsubscribe(_subscriptions);
+            if (_ownsHandles)
+                ReleaseAll(_handles);
         }
     }
 
@@ -190,36 +342,118 @@ internal class VoiceSettingsBinder : ChannelBase2
 
         private readonly List<PropertyChangedEventHandler> _subscriptions;
 
+        public ValueBinding()
+        {
+            _handles = new HandleList<IntPtr>();
+            _subscriptions = new List<PropertyChangedEventHandler>();
+            ResetState();
+            Subscribe(_subscriptions, (sender, args) => ApplyLevel());
+        }
+
         private bool IsActive
         {
             get
             {
-                return default(bool);
+                return _isActive;
             }
             set
             {
+                _isActive = value;
             }
         }
 
         public void Flush()
         {
+            ResetState();
         }
 
+        /// <summary>
+        /// Brings the frame toward the level while active; passes it through unchanged while not.
+        /// </summary>
         public void Process(VoiceContracts.AudioFrame frame, float[] input, float[] output)
         {
+            if (IsActive)
+                Run(_handles[0], input, output, input.Length);
+            else
+                Array.Copy(input, output, input.Length);
         }
 
+        /// <summary>
+        /// The frame's root mean square level in dB of full scale, down to -100.
+        /// </summary>
         public int MeasureLevel(float[] samples)
         {
-            return default(int);
+            return (int)Math.Round(20 * Math.Log10(Math.Max(Rms(samples), 1e-5)));
         }
 
+        private void ApplyLevel()
+        {
+            _level = VoiceSettings.Instance.Level;
+            NativeMethods.Control(_handles[0], Request.SetAgcLevel, _level * short.MaxValue);
+            IsActive = _level > 0;
+        }
+
+        /// <summary>
+        /// A fresh state that does automatic gain alone.
+        /// </summary>
         private void ResetState()
         {
+            ReleaseAll(_handles);
+            _handles.Add(SettingsBinding.CreateHandle());
+            NativeMethods.Control(_handles[0], Request.SetDenoise, 0);
+            NativeMethods.Control(_handles[0], Request.SetAgc, 1);
+            ApplyLevel();
         }
 
         public void Dispose()
         {
+            Unsubscribe(_subscriptions);
+            ReleaseAll(_handles);
+        }
+    }
+
+    /// <summary>
+    /// The speex_preprocess_ctl requests that the bindings make.
+    /// </summary>
+    private enum Request
+    {
+        SetDenoise = 0,
+        SetAgc = 2,
+        SetVad = 4,
+        SetAgcLevel = 6,
+        SetDereverb = 8,
+        SetProbStart = 14,
+        SetProbContinue = 16,
+        SetNoiseSuppress = 18
+    }
+
+    /// <summary>
+    /// Bindings to the preprocessor of the native libspeexdsp.
+    /// </summary>
+    private static class NativeMethods
+    {
+        const string DllName = "speexdsp";
+        const CallingConvention Convention = CallingConvention.Cdecl;
+
+        [DllImport(DllName, CallingConvention = Convention, EntryPoint = "speex_preprocess_state_init")]
+        internal static extern IntPtr CreateState(int frameSize, int samplingRate);
+        [DllImport(DllName, CallingConvention = Convention, EntryPoint = "speex_preprocess_state_destroy")]
+        internal static extern void DestroyState(IntPtr state);
+        [DllImport(DllName, CallingConvention = Convention, EntryPoint = "speex_preprocess_run")]
+        internal static extern int Run(IntPtr state, short[] samples);
+        [DllImport(DllName, CallingConvention = Convention, EntryPoint = "speex_preprocess_ctl")]
+        static extern int Ctl(IntPtr state, Request request, ref int value);
+        [DllImport(DllName, CallingConvention = Convention, EntryPoint = "speex_preprocess_ctl")]
+        static extern int Ctl(IntPtr state, Request request, ref float value);
+
+        internal static int Control(IntPtr state, Request request, int value)
+        {
+            return Ctl(state, request, ref value);
+        }
+
+        internal static int Control(IntPtr state, Request request, float value)
+        {
+            return Ctl(state, request, ref value);
         }
     }
 }
