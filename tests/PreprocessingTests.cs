@@ -116,11 +116,12 @@ public class PreprocessingTests
             session.Start();
             session.Process(Voice(0, 0.3f));
             session.Muted = true;
-            Assert.All(session.Process(Voice(1, 0.3f)), s => Assert.Equal(0f, s));
+            for (var i = 1; i < 4; i++)
+                Assert.All(session.Process(Voice(i, 0.3f)), s => Assert.Equal(0f, s));
 
             session.Muted = false;
-            session.Process(Voice(2, 0.3f));
-            Assert.True(Rms(session.Process(Voice(3, 0.3f))) > 0.01f);
+            session.Process(Voice(4, 0.3f));
+            Assert.True(Rms(session.Process(Voice(5, 0.3f))) > 0.01f);
         }
     }
 
