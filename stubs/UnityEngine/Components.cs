@@ -109,11 +109,10 @@ namespace UnityEngine
 
         public int samples => _data.Length / channels;
         public int channels { get; private set; }
-        public int frequency { get; private set; }
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
-            return new AudioClip { name = name, channels = channels, frequency = frequency, _data = new float[lengthSamples * channels] };
+            return new AudioClip { name = name, channels = channels, _data = new float[lengthSamples * channels] };
         }
 
         public bool SetData(float[] data, int offsetSamples)

@@ -118,12 +118,10 @@ namespace UnityEngine
             return new Coroutine();
         }
 
-        public void StopAllCoroutines() => _coroutines.Clear();
-
         internal override void Deactivate()
         {
             base.Deactivate();
-            StopAllCoroutines();
+            _coroutines.Clear();
         }
 
         internal void StepCoroutines(float deltaTime)
@@ -235,7 +233,6 @@ namespace UnityEngine
         public static void RunFrame(float deltaTime)
         {
             Time.deltaTime = deltaTime;
-            Time.time += deltaTime;
             var scripts = GameObject.All.Where(g => g.activeInHierarchy).SelectMany(g => g.Components).OfType<MonoBehaviour>().ToList();
             foreach (var script in scripts.Where(s => s.enabled && !s.Started))
             {
@@ -252,8 +249,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; internal set; }
-
-        public static float time { get; internal set; }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
