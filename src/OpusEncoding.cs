@@ -24,11 +24,11 @@ class OpusEncoderNode : AudioNode, IDisposable
 			return _encoder.Lookahead;
 		}
 	}
-	public float Gain
+	public float PacketLoss
 	{
 		set
 		{
-			_encoder.Gain = value;
+			_encoder.PacketLoss = value;
 		}
 	}
 	public int Delay
@@ -117,7 +117,7 @@ class OpusFrameNode : AudioNode, IDisposable
 		_frameSize = frameSize;
 		_lookahead = lookahead;
 	}
-	public float Gain
+	public float PacketLoss
 	{
 		set
 		{

@@ -20,7 +20,7 @@ class OpusNative
 	[NotNull]
 	public static string GetVersionString()
 	{
-		return Marshal.PtrToStringAnsi(NativeMethods.GetEncoderStateSize());
+		return Marshal.PtrToStringAnsi(NativeMethods.GetVersionString());
 	}
 	/// <summary>
 	/// Each extern maps one native entry point; signatures must match the native side exactly or
@@ -30,7 +30,7 @@ class OpusNative
 	{
 		[MethodImpl(MethodImplOptions.PreserveSig)]
 		[DllImport(DllName, CallingConvention = Convention, EntryPoint = "opus_get_version_string")]
-		internal static extern IntPtr GetEncoderStateSize();
+		internal static extern IntPtr GetVersionString();
 		[MethodImpl(MethodImplOptions.PreserveSig)]
 		[DllImport(DllName, CallingConvention = Convention, EntryPoint = "opus_encoder_create")]
 		internal static extern IntPtr CreateEncoder(int samplingRate, int channels, int application, out int error);
@@ -45,7 +45,7 @@ class OpusNative
 		internal static extern IntPtr CreateDecoder(int samplingRate, int channels, out int error);
 		[MethodImpl(MethodImplOptions.PreserveSig)]
 		[DllImport(DllName, CallingConvention = Convention, EntryPoint = "opus_decoder_destroy")]
-		internal static extern void GetLastErrorText(IntPtr decoder);
+		internal static extern void DestroyDecoder(IntPtr decoder);
 		[MethodImpl(MethodImplOptions.PreserveSig)]
 		[DllImport(DllName, CallingConvention = Convention, EntryPoint = "opus_decode_float")]
 		internal static extern int DecodeFloat(IntPtr decoder, IntPtr data, int length, IntPtr outputPcm, int frameSize, bool fec);
@@ -63,7 +63,7 @@ class OpusNative
 		internal static extern int SetDecoderCtl(IntPtr state, CtlRequest request, int value);
 		[MethodImpl(MethodImplOptions.PreserveSig)]
 		[DllImport(DllName, CallingConvention = Convention, EntryPoint = "opus_pcm_soft_clip")]
-		internal static extern void ReadFloatBuffer(IntPtr outputPcm, int frameSize, int channels, float[] softClipMem);
+		internal static extern void SoftClip(IntPtr outputPcm, int frameSize, int channels, float[] softClipMem);
 		/// <summary>
 		/// ReadEncoderCtl, WriteEncoderCtl and their decoder pairs wrap the raw ctl externs and
 		/// return an int status comparable with ErrorCode.
@@ -125,7 +125,7 @@ class OpusNative
 		/// <summary>
 		/// From 0 to 1: the share of packets that the encoder expects to be lost.
 		/// </summary>
-		public float Gain
+		public float PacketLoss
 		{
 			get
 			{
@@ -217,7 +217,7 @@ class OpusNative
 			if (_disposed)
 				return;
 			_disposed = true;
-			NativeMethods.GetLastErrorText(_decoder[0]);
+			NativeMethods.DestroyDecoder(_decoder[0]);
 		}
 		/// <summary>
 		/// Decodes the context's packet into output, or conceals it where the packet was lost;
@@ -249,12 +249,12 @@ class OpusNative
 			_buffer = new float[channels];
 			_enabled = enabled;
 		}
-		public unsafe void Fill(ArraySegment<float> samples)
+		public unsafe void Clip(ArraySegment<float> samples)
 		{
 			if (!_enabled)
 				return;
 			fixed (float* pcm = &samples.Array[samples.Offset])
-				NativeMethods.ReadFloatBuffer((IntPtr)pcm, samples.Count / _buffer.Length, _buffer.Length, _buffer);
+				NativeMethods.SoftClip((IntPtr)pcm, samples.Count / _buffer.Length, _buffer.Length, _buffer);
 		}
 		public void Clear()
 		{

@@ -32,7 +32,7 @@ public interface ICommsTrigger {
 }
 
 internal interface AudioNode : IDisposable {
-	float Gain{ set; }
+	float PacketLoss{ set; }
 	int Delay{ get; }
 	int Lookahead{ get; }
 	ArraySegment<byte> Encode(ArraySegment<float> samples, ArraySegment<byte> output);

@@ -80,11 +80,11 @@ public class OpusTests
         {
             encoder.Bitrate = 24000;
             encoder.InbandFec = true;
-            encoder.Gain = 0.25f;
+            encoder.PacketLoss = 0.25f;
 
             Assert.Equal(24000, encoder.Bitrate);
             Assert.True(encoder.InbandFec);
-            Assert.Equal(0.25f, encoder.Gain);
+            Assert.Equal(0.25f, encoder.PacketLoss);
 
             encoder.InbandFec = false;
             Assert.False(encoder.InbandFec);
@@ -103,7 +103,7 @@ public class OpusTests
         var samples = Tone(960, 3f);
         var buffer = new OpusNative.SampleBuffer(1, true);
 
-        buffer.Fill(new ArraySegment<float>(samples));
+        buffer.Clip(new ArraySegment<float>(samples));
 
         Assert.All(samples, s => Assert.InRange(s, -1f, 1f));
         Assert.True(samples.Max() > 0.9f);
