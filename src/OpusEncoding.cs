@@ -43,16 +43,14 @@ class OpusEncoderNode : AudioNode, IDisposable
 	/// </summary>
 	static int SelectFrameSize(ChannelOptions options)
 	{
-		var result = FrameSizes[(int)options];
-		return result;
+		return FrameSizes[(int)options];
 	}
 	/// <summary>
 	/// Tiny and Small sources are mono, Medium and Large stereo.
 	/// </summary>
 	public static int GetChannelCount(ChannelSource source)
 	{
-		var result = source > ChannelSource.Small ? 2 : 1;
-		return result;
+		return source > ChannelSource.Small ? 2 : 1;
 	}
 	/// <summary>
 	/// The returned segment covers only the encoded bytes written into output.
@@ -62,8 +60,7 @@ class OpusEncoderNode : AudioNode, IDisposable
 		var length = _encoder.Encode(samples, output);
 		if (length < 0)
 			throw new InvalidOperationException("Opus encoding failed with error " + length);
-		var result = new ArraySegment<byte>(output.Array, output.Offset, length);
-		return result;
+		return new ArraySegment<byte>(output.Array, output.Offset, length);
 	}
 	public void Reset()
 	{
@@ -96,8 +93,7 @@ class OpusProcessorNode : AudioClock, IDisposable
 	}
 	public int Process(ProcessContext context, ArraySegment<float> output)
 	{
-		var result = _decoder.Decode(context, output);
-		return result;
+		return _decoder.Decode(context, output);
 	}
 	public void Dispose()
 	{
@@ -141,8 +137,7 @@ class OpusFrameNode : AudioNode, IDisposable
 	{
 		var length = samples.Count * sizeof(float);
 		Buffer.BlockCopy(samples.Array, samples.Offset * sizeof(float), output.Array, output.Offset, length);
-		var result = new ArraySegment<byte>(output.Array, output.Offset, length);
-		return result;
+		return new ArraySegment<byte>(output.Array, output.Offset, length);
 	}
 	public void Reset()
 	{

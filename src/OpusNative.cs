@@ -103,7 +103,7 @@ class OpusNative
 		public NativeEncoder(int channels, int frameSize)
 		{
 			int error;
-			var encoder = NativeMethods.CreateEncoder(48000, channels, (int)OpusApplication.Voip, out error);
+			var encoder = NativeMethods.CreateEncoder(OpusEncoderNode.SampleRate, channels, (int)OpusApplication.Voip, out error);
 			if (error != (int)ErrorCode.Ok)
 				throw new InvalidOperationException("opus_encoder_create failed: " + (ErrorCode)error);
 			_encoder = new HandleList<IntPtr> { encoder };
@@ -205,7 +205,7 @@ class OpusNative
 		public NativeDecoder(int channels)
 		{
 			int error;
-			var decoder = NativeMethods.CreateDecoder(48000, channels, out error);
+			var decoder = NativeMethods.CreateDecoder(OpusEncoderNode.SampleRate, channels, out error);
 			if (error != (int)ErrorCode.Ok)
 				throw new InvalidOperationException("opus_decoder_create failed: " + (ErrorCode)error);
 			_decoder = new HandleList<IntPtr> { decoder };
