@@ -37,14 +37,14 @@ namespace Dissonance.Demo
 		{
 			if (IndicatorObject.activeSelf)
 			{
-				ApplyAnchorOffset(Anchor, Time.deltaTime);
+				FadeAnchorHeight(Anchor, Time.deltaTime);
 				SetLightIntensity(IndicatorLight, Time.deltaTime);
 			}
 
             IndicatorObject.SetActive(IsAudible);
 		}
 
-		private static void ApplyAnchorOffset([NotNull] Transform anchor, float deltaTime)
+		private static void FadeAnchorHeight([NotNull] Transform anchor, float deltaTime)
 		{
 			var old = anchor.localScale;
 			// Only the Y scale shrinks, at 0.6 per second, so a height of 1 collapses in about 1.7
