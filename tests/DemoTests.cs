@@ -77,6 +77,13 @@ public class DemoTests : IDisposable
         clip.SetData(samples, 0);
         var setup = Create("Setup", Vector3.zero).AddComponent<AudioProcessingTestSetup>();
         setup.Clip = clip;
+        var display = Create("Display", Vector3.zero);
+        var maximum = new GameObject("Maximum").transform;
+        maximum.SetParent(display.transform);
+        new GameObject("Active").transform.SetParent(maximum);
+        var bar = (RectTransform)new GameObject("Bar").transform;
+        bar.SetParent(display.transform);
+        display.AddComponent<AudioProcessingGainsDisplay>().Bars = new[] { bar };
 
         var largest = 0.0;
         for (var frame = 0; frame < 40; frame++)
@@ -87,5 +94,6 @@ public class DemoTests : IDisposable
 
         Assert.Equal(largest, setup.MaxGain);
         Assert.True(setup.GetGains().Max() < largest);
+        Assert.Equal(setup.GetGains()[0], bar.localScale.y);
     }
 }
