@@ -169,9 +169,9 @@ internal interface PeerCollection<TPeer> {
 	bool TryGetPeer(ushort playerId, out Message<TPeer> peer);
 	[ContractAnnotation("=>false,peer:null; =>true,peer:notnull")]
 	bool TryGetPeerByName([NotNull] string playerName, out Message<TPeer> peer);
-	[ContractAnnotation("=>false,peer:null; =>true,peer:notnull")]
+	[ContractAnnotation("=>false,peers:null; =>true,peers:notnull")]
 	bool TryGetPeers([NotNull] string roomName, out List<Message<TPeer>> peers);
-	[ContractAnnotation("=>false,peer:null; =>true,peer:notnull")]
+	[ContractAnnotation("=>false,peers:null; =>true,peers:notnull")]
 	bool TryGetPeers(ushort roomId, out List<Message<TPeer>> peers);
 }
 
