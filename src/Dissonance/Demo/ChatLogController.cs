@@ -75,6 +75,11 @@ namespace Dissonance.Demo
             ShowFor(TimeSpan.FromSeconds(6));
         }
 
+        public void OnDestroy()
+        {
+            Comms.ProcessingChatMessage -= OnMessageReceived;
+        }
+
         private void OnMessageReceived(ChatMessage obj)
         {
             AddMessage(string.Format("[{0}]: {1}", obj.SenderNickname, obj.Message), Color.white);
